@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-using Augmentation.ProperNounAuthority;
 using Augmentation.Shared.Utility;
 
 namespace Augmentation.Authorities
