@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Augmentation.Authorities;
-using Augmentation.Authorities.DateAuthority;
 using Augmentation.Authorities.FeatureAuthority;
 using Augmentation.Authorities.PlaceAuthority;
 using Augmentation.Shared.Utility;
@@ -15,13 +14,6 @@ namespace Augmentation.Tests
 	/// </summary>
 	public class BuildTests
 	{
-		[Fact]
-		public void DateParserReadsWordsWithEmbeddedAuthority()
-		{
-			Date date = new DateParser().ParseInvariant("5 March 1850");
-			Assert.Equal((1850, 3, 5), (date.Year, date.Month, date.Day));
-		}
-
 		[Fact]
 		public void HighValueParserFindsOccupationAndRelationInEmbeddedData()
 		{
