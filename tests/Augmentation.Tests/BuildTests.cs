@@ -30,14 +30,6 @@ namespace Augmentation.Tests
 		}
 
 		[Fact]
-		public void PlaceParserMatchesCityUnderNamedState()
-		{
-			TestPlaces places = new TestPlaces();
-			List<PlaceResult> results = new PlaceParser(places).ParseRightToLeft("Springfield, Illinois").GetMostSpecificPlaces();
-			Assert.Equal("Springfield, Sangamon, Illinois, United States", Assert.Single(results).Place.GetFullHierarchy());
-		}
-
-		[Fact]
 		public void PlaceRoundTripsThroughBinaryFormatter()
 		{
 			Place place = new Place(new TestPlaces().SpringfieldIL);

@@ -18,29 +18,40 @@ namespace Augmentation.Tests
 			return new PlaceProperties { PlaceId = id, Name = name, Level = level, Parent = parent, PopulationTier = tier };
 		}
 
-		public readonly PlaceProperties Usa, Illinois, Missouri, Sangamon, Greene, SpringfieldIL, SpringfieldMO;
+		public readonly PlaceProperties Usa, Illinois, Missouri, Delaware, Sangamon, Greene, KentDE, SpringfieldIL, SpringfieldMO, DoverDE;
+		public readonly PlaceProperties Uk, KentUK, DoverUK;
 
 		public TestPlaces()
 		{
-			Usa = Props(2, "United States", PlaceLevel.Country, null);
+			Usa = Props(PlaceAuthority.UnitedStatesPlaceId, "United States", PlaceLevel.Country, null);
 			Illinois = Props(10, "Illinois", PlaceLevel.State, Usa);
 			Missouri = Props(11, "Missouri", PlaceLevel.State, Usa);
+			Delaware = Props(12, "Delaware", PlaceLevel.State, Usa);
 			Sangamon = Props(20, "Sangamon", PlaceLevel.County, Illinois);
 			Greene = Props(21, "Greene", PlaceLevel.County, Missouri);
+			KentDE = Props(22, "Kent", PlaceLevel.County, Delaware);
 			SpringfieldIL = Props(30, "Springfield", PlaceLevel.City, Sangamon, 3);
 			SpringfieldMO = Props(31, "Springfield", PlaceLevel.City, Greene, 3);
-			foreach (PlaceProperties props in new[] { Usa, Illinois, Missouri, Sangamon, Greene, SpringfieldIL, SpringfieldMO })
+			DoverDE = Props(32, "Dover", PlaceLevel.City, KentDE);
+			Uk = Props(PlaceAuthority.UnitedKingdomPlaceId, "United Kingdom", PlaceLevel.Country, null);
+			KentUK = Props(41, "Kent", PlaceLevel.County, Uk);
+			DoverUK = Props(42, "Dover", PlaceLevel.City, KentUK);
+			foreach (PlaceProperties props in new[] { Usa, Illinois, Missouri, Delaware, Sangamon, Greene, KentDE, SpringfieldIL, SpringfieldMO, DoverDE, Uk, KentUK, DoverUK })
 			{
 				Add(props);
 			}
+			Add(Delaware, "DE");
 		}
 
-		public Place Add(PlaceProperties props)
+		/// <summary>
+		/// Adds the place under its name, or under the key given.
+		/// </summary>
+		public Place Add(PlaceProperties props, string key = null)
 		{
 			Place place = new Place(props);
-			if (!byName.TryGetValue(place.Name, out PlaceNode node))
+			if (!byName.TryGetValue(key ?? place.Name, out PlaceNode node))
 			{
-				byName.Add(place.Name, node = new PlaceNode());
+				byName.Add(key ?? place.Name, node = new PlaceNode());
 			}
 			node.Add(place);
 			byId[place.PlaceId] = new PlaceNode(place);

@@ -322,6 +322,7 @@ namespace Augmentation.Authorities.PlaceAuthority
 			if (synchronized)
 			{
 				Monitor.Enter(this);
+				results = new PlaceParserList();
 			}
 
 			PlaceParserList list;
