@@ -58,17 +58,9 @@ namespace Augmentation.Tests
 			return place;
 		}
 
-		public PlaceNode FindPlaceByPlaceId(int placeId)
-		{
-			byId.TryGetValue(placeId, out PlaceNode node);
-			return node;
-		}
+		public PlaceNode FindPlaceByPlaceId(int placeId) => byId.TryGetValue(placeId, out PlaceNode node) ? node : null;
 
-		public PlaceNode FindPlaces(string key)
-		{
-			byName.TryGetValue(key, out PlaceNode node);
-			return node;
-		}
+		public PlaceNode FindPlaces(string key) => byName.TryGetValue(key, out PlaceNode node) ? node : null;
 
 		public void Dispose()
 		{

@@ -8,6 +8,7 @@ namespace Augmentation.Authorities.FeatureAuthority
 	/// One category's entry for a term; ordering compares only Type, so items sort by category when
 	/// written to binary.
 	/// </summary>
+	[Serializable]
 	public class HighValueItem : IComparable<HighValueItem>
 	{
 		public HighValueItem(HighValueType type, string nameKey, string parentNameKeys, HighValueFlags flags)

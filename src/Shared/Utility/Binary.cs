@@ -14,7 +14,7 @@ namespace Augmentation.Shared.Utility
 		internal static readonly int byteLength = Marshal.SizeOf(byteType);
 
 		internal static readonly Type charType = typeof(char);
-		internal static readonly int charLength = Marshal.SizeOf(charType);
+		internal static readonly int charLength = sizeof(char);
 
 		internal static readonly Type doubleType = typeof(double);
 		internal static readonly int doubleLength = Marshal.SizeOf(doubleType);
