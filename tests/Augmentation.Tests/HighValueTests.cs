@@ -84,6 +84,15 @@ namespace Augmentation.Tests
 		}
 
 		[Fact]
+		public void TermsHoldAtMostTenWords()
+		{
+			Lookup lookup = new Lookup();
+			lookup.Add("1 2 3 4 5 6 7 8 9 10", new HighValueData(new HighValueItem(HighValueType.Other, "ten", "", HighValueFlags.None)));
+			lookup.Add("1 2 3 4 5 6 7 8 9 10 11", new HighValueData(new HighValueItem(HighValueType.Other, "eleven", "", HighValueFlags.None)));
+			Assert.Equal(new[] { "1-2-3-4-5-6-7-8-9-10=Other:ten" }, Found(new HighValueParser(lookup).Parse("1-2-3-4-5-6-7-8-9-10-11", HighValueType.Other)));
+		}
+
+		[Fact]
 		public void MergeKeepsTheFirstItemOfEachType()
 		{
 			HighValueData data = new HighValueData(new HighValueItem(HighValueType.Event, "marriage", "", HighValueFlags.None));
