@@ -190,7 +190,8 @@ namespace Augmentation.Tests
 			Assert.Equal(0, copy.IndexOf(101));
 			Assert.Equal(15, copy.IndexOf(new Place(TestPlaces.Props(116, "", PlaceLevel.City, null))));
 			Assert.Equal(-1, copy.IndexOf(117));
-			Assert.True(copy.ContainsParent(copy.Places[3]) == false && copy.Contains(108));
+			Assert.False(copy.ContainsParent(copy.Places[3]));
+			Assert.True(copy.Contains(108));
 		}
 	}
 }
