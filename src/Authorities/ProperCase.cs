@@ -106,8 +106,8 @@ namespace Augmentation.Authorities
                 // check to see if we are to override the entire text with this replacement
                 if (kvp.Value)
                 {
-                    // return the unmodified text.  It's going to be in the correct case...
-                    return word;
+                    // return the listed text.  It is the exact casing to use...
+                    return kvp.Key;
                 }
                 else
                 {

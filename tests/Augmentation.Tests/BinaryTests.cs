@@ -117,6 +117,13 @@ namespace Augmentation.Tests
 		}
 
 		[Fact]
+		public void ReadingPastTheEndIsAnError()
+		{
+			Assert.Throws<EndOfStreamException>(() => Binary.ReadInt(new MemoryStream(new byte[] { 1, 2 })));
+			Assert.Throws<EndOfStreamException>(() => Binary.ReadBytes(new MemoryStream(new byte[] { 1 }), new byte[2]));
+		}
+
+		[Fact]
 		public void StructsSerializeRaw()
 		{
 			Header header = new Header { Id = 42, Count = -3, Scale = 0.5 };

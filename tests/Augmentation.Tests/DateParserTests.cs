@@ -71,6 +71,7 @@ namespace Augmentation.Tests
 		[Theory]
 		[InlineData("1850.03.05", "yyyy.MM.dd")]
 		[InlineData("5/3/1850", "d/M/y")]
+		[InlineData("03/05/1850", "MM/dd/yy")]
 		[InlineData("5 March 1850", "yyyyMMdd")]
 		public void ParseFormatTriesTheFormatThenFourDigitYearsThenInvariant(string text, string format)
 		{

@@ -58,7 +58,8 @@ namespace Augmentation.Tests
 		[InlineData(" 1850.03/note ", DateFormat.Iso8601, "1850-03")]
 		[InlineData("0999-13-05", DateFormat.Iso8601, "")]
 		[InlineData("P2M3DT4H5M06S", DateFormat.Iso8601Duration, "P2M3DT4H5M6S")]
-		[InlineData("p1Y", DateFormat.Iso8601Duration, "P")]
+		[InlineData("p1Y", DateFormat.Iso8601Duration, "P1Y")]
+		[InlineData("PT5S", DateFormat.Iso8601Duration, "PT5S")]
 		public void ReadsIsoReadableAndDurationText(string text, DateFormat format, string expected)
 		{
 			Assert.Equal(expected, new Date(text, format).ToString());
@@ -115,6 +116,7 @@ namespace Augmentation.Tests
 			Assert.Equal(0, date.CompareTo(new Date(1850, 3, 5, 0)));
 			Assert.Equal(-1, date.CompareTo(new Date(1850, 3, 6)));
 			Assert.Equal(1, date.CompareTo(new Date(1850, 3)));
+			Assert.Equal(-1, new Date(Date.UnknownYear, 3).CompareTo(new Date(Date.UnknownYear, 4)));
 			Assert.Equal(date, (Date)date.Clone());
 		}
 

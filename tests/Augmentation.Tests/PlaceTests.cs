@@ -192,6 +192,11 @@ namespace Augmentation.Tests
 			Assert.Equal(-1, copy.IndexOf(117));
 			Assert.False(copy.ContainsParent(copy.Places[3]));
 			Assert.True(copy.Contains(108));
+
+			copy.Add(new Place(TestPlaces.Props(100, "Town 100", PlaceLevel.City, places.Sangamon)));
+			Assert.Equal(16, copy.IndexOf(100));
+			copy.ToBinary(new BinaryWriter(new MemoryStream()));
+			Assert.Equal(100, copy.Places[copy.IndexOf(100)].PlaceId);
 		}
 	}
 }

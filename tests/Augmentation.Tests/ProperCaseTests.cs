@@ -19,7 +19,7 @@ namespace Augmentation.Tests
 
 		[Theory]
 		[InlineData("vincent van gogh", "Vincent van Gogh")]
-		[InlineData("MARTIN VAN BUREN", "Martin VAN Buren")]
+		[InlineData("MARTIN VAN BUREN", "Martin van Buren")]
 		[InlineData("john dewitt", "John DeWitt")]
 		[InlineData("MACON", "Macon")]
 		[InlineData("angus macleod", "Angus MacLeod")]
@@ -54,7 +54,7 @@ namespace Augmentation.Tests
 				File.WriteAllText(file, "// comment\n; comment\n\nMcKINLEY\tfalse\niPhone\tTRUE\n");
 				using (ProperCase fromFile = new ProperCase(file))
 				{
-					Assert.Equal("William McKINLEY IPHONE Usa", fromFile.ProperCaseText("william mckinley IPHONE usa", CasingType.Name));
+					Assert.Equal("William McKINLEY iPhone Usa", fromFile.ProperCaseText("william mckinley IPHONE usa", CasingType.Name));
 				}
 				File.WriteAllText(file, "word\n");
 				Assert.Throws<System.IndexOutOfRangeException>(() => new ProperCase(file));

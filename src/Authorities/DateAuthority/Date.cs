@@ -88,20 +88,17 @@ namespace Augmentation.Authorities.DateAuthority {
             : this(year, month, day, hours, minutes, seconds, false) {
         }
 
-        /// <summary>
-        /// These overloads always build a duration, whatever value is passed as the flag.
-        /// </summary>
         public Date(
             short year,
             bool isDuration)
-            : this(year, 0, 0, UnknownSeconds, UnknownMinutes, UnknownHours, true) {
+            : this(year, 0, 0, UnknownSeconds, UnknownMinutes, UnknownHours, isDuration) {
         }
 
         public Date(
             short year,
             sbyte month,
             bool isDuration)
-            : this(year, month, 0, UnknownSeconds, UnknownMinutes, UnknownHours, true) {
+            : this(year, month, 0, UnknownSeconds, UnknownMinutes, UnknownHours, isDuration) {
         }
 
         public Date(
@@ -109,7 +106,7 @@ namespace Augmentation.Authorities.DateAuthority {
             sbyte month,
             sbyte day,
             bool isDuration)
-            : this(year, month, day, UnknownSeconds, UnknownMinutes, UnknownHours, true) {
+            : this(year, month, day, UnknownSeconds, UnknownMinutes, UnknownHours, isDuration) {
         }
 
         public Date(
@@ -118,7 +115,7 @@ namespace Augmentation.Authorities.DateAuthority {
             sbyte day,
             sbyte hours,
             bool isDuration)
-            : this(year, month, day, hours, UnknownSeconds, UnknownMinutes, true) {
+            : this(year, month, day, hours, UnknownSeconds, UnknownMinutes, isDuration) {
         }
 
         public Date(
@@ -128,12 +125,12 @@ namespace Augmentation.Authorities.DateAuthority {
             sbyte hours,
             sbyte minutes,
             bool isDuration)
-            : this(year, month, day, hours, minutes, UnknownSeconds, true) {
+            : this(year, month, day, hours, minutes, UnknownSeconds, isDuration) {
         }
 
         /// <summary>
         /// A field outside its range becomes its unknown marker instead of throwing. For example,
-        /// month 13 is stored as 0.
+        /// month 13 is stored as 0. A duration's year is a count and is not checked against MinYear.
         /// </summary>
         public Date(
             short year,
@@ -169,7 +166,7 @@ namespace Augmentation.Authorities.DateAuthority {
             } else {
                 this.month = UnknownMonth;
             }
-            if(IsValidYear(year)) {
+            if(isDuration || IsValidYear(year)) {
                 this.year = year;
             } else {
                 this.year = UnknownYear;
@@ -205,7 +202,7 @@ namespace Augmentation.Authorities.DateAuthority {
         /// Parses an ISO 8601 date, readable date or duration string. It throws for any other
         /// format and for a string the pattern rejects. A group that is missing or out of range
         /// becomes unknown, so with the default MinYear of 1000 the year "0999" parses but is
-        /// stored as unknown.
+        /// stored as unknown. A duration's year is a count and is not checked against MinYear.
         /// </summary>
         public Date(string data, DateFormat format) {
             Group group = null;
@@ -229,7 +226,11 @@ namespace Augmentation.Authorities.DateAuthority {
             if(group.Success) {
                 // year optional
                 year = Int16.Parse(group.Value);
-                if(!Date.IsValidYear(year)) {
+                if(!isDuration && year < 0) {
+                    // Years below 1 are written one lower, so "-0001" is year 0.
+                    year++;
+                }
+                if(!isDuration && !Date.IsValidYear(year)) {
                     year = Date.UnknownYear;
                 }
             } else {
@@ -463,7 +464,7 @@ namespace Augmentation.Authorities.DateAuthority {
         /// the smaller fields are subtracted, so the magnitude still grows with them.
         /// </summary>
         public double GetHash() {
-            if(year < 0) {
+            if(year < 0 && year != Date.UnknownYear) {
                 return (((year == Date.UnknownYear) ? 0 : (double)year * Date.secondsYear)
                     - ((double)month * Date.secondsMonth)
                     - ((double)day * Date.secondsDay)
@@ -546,6 +547,9 @@ namespace Augmentation.Authorities.DateAuthority {
         /// Equality uses the same hash as CompareTo, with the same treatment of unknown fields.
         /// </summary>
         public override bool Equals(object obj) {
+            if(!(obj is Date)) {
+                return (false);
+            }
             Date date = (Date)obj;
             return GetHash() == date.GetHash();
         }
@@ -617,7 +621,7 @@ namespace Augmentation.Authorities.DateAuthority {
                 return year;
             }
             set {
-                if(IsValidYear(value)) {
+                if(isDuration || IsValidYear(value)) {
                     year = value;
                 }
             }
@@ -999,11 +1003,11 @@ namespace Augmentation.Authorities.DateAuthority {
                 "?(?<minute>\\d\\d)(" + Date.isoTimeSeperator + "?(?<second>\\d\\d))?)?)?(/.{4,25})?$", RegexOptions.Compiled);
 
         /// <summary>
-        /// The year may be negative and have 1 to 4 digits. Month, day, hours and minutes take 1 or
-        /// 2 digits, seconds exactly 2, and the time fields need the 'T'.
+        /// The year may be negative and have 1 to 4 digits. Month, day, hours, minutes and seconds
+        /// take 1 or 2 digits, and the time fields need the 'T'.
         /// </summary>
         private static readonly Regex iso8601DurationExp = new Regex(@"^[Pp]((?<year>-?\d{1,4})" + Date.YearChar + ")?((?<month>\\d\\d?)" + Date.MonthChar + ")?((?<day>\\d\\d?)" + Date.DayChar + ")?(" + Date.isoDateTimeSeperator +
-            "((?<hour>\\d\\d?)" + Date.HoursChar + ")?((?<minute>\\d\\d?)" + Date.MinutesChar + ")?((?<second>\\d\\d)" + Date.SecondsChar + ")?)?$", RegexOptions.Compiled);
+            "((?<hour>\\d\\d?)" + Date.HoursChar + ")?((?<minute>\\d\\d?)" + Date.MinutesChar + ")?((?<second>\\d\\d?)" + Date.SecondsChar + ")?)?$", RegexOptions.Compiled);
 
         private static readonly string[] months = new string[] { "Unknown", "January", "February", "March", "April", "May", "June", "July", "August", "September", "October", "November", "December" };
         #endregion

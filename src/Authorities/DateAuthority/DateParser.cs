@@ -455,7 +455,7 @@ namespace Augmentation.Authorities.DateAuthority
             {
                 return new Date((short)dateTime.Year, (sbyte)dateTime.Month, (sbyte)dateTime.Day);
             }
-            else if (DateTime.TryParseExact(text, format.Replace("y", "yyyy"), CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out dateTime))
+            else if (DateTime.TryParseExact(text, Regex.Replace(format, "y+", "yyyy"), CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out dateTime))
             {
                 return new Date((short)dateTime.Year, (sbyte)dateTime.Month, (sbyte)dateTime.Day);
             }

@@ -16,7 +16,7 @@ namespace Augmentation.Authorities.FeatureAuthority
 			this.type = type;
 			if (nameKey == null)
 			{
-				throw new ArgumentNullException("NameKey must not be null", "nameKey");
+				throw new ArgumentNullException("nameKey", "NameKey must not be null");
 			}
 			this.nameKey = nameKey;
 			// Trim is called before the null check, so a null parentNameKeys throws

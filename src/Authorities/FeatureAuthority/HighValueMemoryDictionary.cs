@@ -34,7 +34,7 @@ namespace Augmentation.Authorities.FeatureAuthority
 			dictionary = new Dictionary<string, HighValueData>(GlobalStringComparer.Instance);
 			MemoryStream stream = new MemoryStream(Resources.HighValueDataAll_txt);
 			Encoding utf8 = Encoding.UTF8;
-			StreamReader streamReader = new StreamReader(new GZipStream(stream, CompressionMode.Decompress), utf8);
+			using StreamReader streamReader = new StreamReader(new GZipStream(stream, CompressionMode.Decompress), utf8);
 			string text;
 			// Collects every spelling for one line so a key repeated in name, variant and aliases
 			// gets the item only once.

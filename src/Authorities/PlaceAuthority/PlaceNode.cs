@@ -169,8 +169,7 @@ namespace Augmentation.Authorities.PlaceAuthority
       public Boolean Add(Place place, Int32 index)
       {
          // The duplicate check, which uses Equals and so compares ids, applies only when
-         // appending. Writing at an explicit index never checks for duplicates and never updates
-         // the lookup dictionary.
+         // appending. Writing at an explicit index never checks for duplicates.
          if ((index < 0) && (Array.IndexOf(this.places, place) >= 0))
          {
             return false;
@@ -183,7 +182,17 @@ namespace Augmentation.Authorities.PlaceAuthority
          }
          else
          {
+            if (this.dictionary != null && this.places[index] != null)
+            {
+               this.dictionary.Remove(this.places[index].PlaceId);
+            }
+
             this.places[index] = place;
+         }
+
+         if (this.dictionary != null)
+         {
+            this.dictionary[place.PlaceId] = new DictionaryValue((index < 0) ? this.places.Length - 1 : index, place);
          }
 
          // The level mask and the index bounds only ever grow. Overwriting an index never removes
@@ -400,12 +409,12 @@ namespace Augmentation.Authorities.PlaceAuthority
          writer.Write(this.highestLevelIndex);
          Binary.Write7BitEncodedInt(writer, this.places.Length);
 
-         // The places are sorted in place before writing, so this array is reordered by level
-         // index then id. Index positions held earlier, including those in the lookup dictionary,
-         // no longer match after this call.
-         Array.Sort(this.places);
+         // A sorted copy of the places is written, ordered by level index then id, so index
+         // positions held earlier, including those in the lookup dictionary, still match.
+         Place[] sorted = (Place[])this.places.Clone();
+         Array.Sort(sorted);
 
-         foreach (Place place in this.places)
+         foreach (Place place in sorted)
          {
             place.ToBinary(writer);
          }

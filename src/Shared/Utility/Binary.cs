@@ -186,7 +186,11 @@ namespace Augmentation.Shared.Utility
 
 		public static byte ReadByte(Stream stream)
 		{
-			return (byte)stream.ReadByte();
+			int value = stream.ReadByte();
+			if (value < 0)
+				throw new EndOfStreamException();
+
+			return (byte)value;
 		}
 
 		#endregion
@@ -219,10 +223,14 @@ namespace Augmentation.Shared.Utility
 
 			var buffer = new byte[length];
 			var readCount = stream.Read(buffer, 0, length);
+			var read = readCount;
 
-			// Not all read so far, read the rest of the bytes
-			while (readCount > 0 && readCount < length)
-				readCount += stream.Read(buffer, readCount, length - readCount);
+			// Not all read so far, read the rest of the bytes until the stream ends
+			while (read > 0 && readCount < length)
+				readCount += read = stream.Read(buffer, readCount, length - readCount);
+
+			if (readCount < length)
+				throw new EndOfStreamException();
 
 			return buffer;
 		}
@@ -233,10 +241,14 @@ namespace Augmentation.Shared.Utility
 				return;
 
 			var readCount = stream.Read(bytes, 0, bytes.Length);
+			var read = readCount;
 
-			// Not all read so far, read the rest of the bytes
-			while (readCount > 0 && readCount < bytes.Length)
-				readCount += stream.Read(bytes, readCount, bytes.Length - readCount);
+			// Not all read so far, read the rest of the bytes until the stream ends
+			while (read > 0 && readCount < bytes.Length)
+				readCount += read = stream.Read(bytes, readCount, bytes.Length - readCount);
+
+			if (readCount < bytes.Length)
+				throw new EndOfStreamException();
 		}
 
 		#endregion

@@ -709,7 +709,7 @@ namespace Augmentation.Shared.Utility
                         continue;
 
                     case 'ʇ' /* U+287	LATIN SMALL LETTER TURNED T */:
-                        charMappings[ ( int )ch ] = "y";
+                        charMappings[ ( int )ch ] = "t";
                         continue;
 
                     case 'ʈ' /* U+288	LATIN SMALL LETTER T WITH RETROFLEX HOOK */:
