@@ -465,7 +465,7 @@ namespace Augmentation.Authorities.DateAuthority {
         /// </summary>
         public double GetHash() {
             if(year < 0 && year != Date.UnknownYear) {
-                return (((year == Date.UnknownYear) ? 0 : (double)year * Date.secondsYear)
+                return (((double)year * Date.secondsYear)
                     - ((double)month * Date.secondsMonth)
                     - ((double)day * Date.secondsDay)
                     - ((hours == Date.UnknownHours) ? 0 : ((double)hours * Date.secondsHour))

@@ -222,15 +222,7 @@ namespace Augmentation.Shared.Utility
 				return new byte[] { };
 
 			var buffer = new byte[length];
-			var readCount = stream.Read(buffer, 0, length);
-			var read = readCount;
-
-			// Not all read so far, read the rest of the bytes until the stream ends
-			while (read > 0 && readCount < length)
-				readCount += read = stream.Read(buffer, readCount, length - readCount);
-
-			if (readCount < length)
-				throw new EndOfStreamException();
+			ReadBytes(stream, buffer);
 
 			return buffer;
 		}
