@@ -13,17 +13,13 @@ namespace Augmentation.Authorities.PlaceAuthority
 		public void Add(PlaceGuess guess)
 		{
 			guesses.Add(guess);
-			int[] array = levelCounts;
-			byte levelIndex = Place.GetLevelIndex(guess.Level);
-			array[(int)levelIndex]++;
+			levelCounts[Place.GetLevelIndex(guess.Level)]++;
 		}
 
 		public void Add(PlaceResult place)
 		{
 			results.Add(place);
-			int[] array = levelCounts;
-			byte levelIndex = place.Place.LevelIndex;
-			array[(int)levelIndex]++;
+			levelCounts[place.Place.LevelIndex]++;
 		}
 
 		public void Add(PlaceNode node, Word word)
@@ -48,33 +44,33 @@ namespace Augmentation.Authorities.PlaceAuthority
 				{
 					continue;
 				}
-				byte b;
+				byte guessIndex;
 				// Levels move down in steps: below 3 gives 3, then 5, then 7; the first term jumps
 				// straight to 8. At 8 or more no further guess is made.
 				if (levelIndex < 3)
 				{
-					b = 3;
+					guessIndex = 3;
 				}
 				else if (levelIndex < 5)
 				{
 					if (i == 0)
 					{
-						b = 8;
+						guessIndex = 8;
 					}
 					else
 					{
-						b = 5;
+						guessIndex = 5;
 					}
 				}
 				else if (levelIndex < 7)
 				{
 					if (i == 0)
 					{
-						b = 8;
+						guessIndex = 8;
 					}
 					else
 					{
-						b = 7;
+						guessIndex = 7;
 					}
 				}
 				else
@@ -83,11 +79,11 @@ namespace Augmentation.Authorities.PlaceAuthority
 					{
 						return;
 					}
-					b = 8;
+					guessIndex = 8;
 				}
 				// The guessed level becomes the reference for the next earlier term, so "x, y, z"
 				// with z at level 2 makes z 3, y 5, x 8.
-				levelIndex = b;
+				levelIndex = guessIndex;
 				if (placeTerm.Word.Text.Length > 0)
 				{
 					guesses.Add(new PlaceGuess(placeTerm.Word, Place.GetLevel(levelIndex)));
@@ -108,10 +104,8 @@ namespace Augmentation.Authorities.PlaceAuthority
 					{
 						if (!Contains(parent))
 						{
-							int[] array = levelCounts;
-							byte levelIndex = parent.LevelIndex;
-							array[(int)levelIndex]++;
-							PlaceResult parent2 = placeResult;
+							levelCounts[parent.LevelIndex]++;
+							PlaceResult child = placeResult;
 							placeResult = new PlaceResult(parent, null, null);
 							int j;
 							// Inserts after the last result whose level is not deeper, keeping
@@ -126,9 +120,9 @@ namespace Augmentation.Authorities.PlaceAuthority
 							results.Insert(++j, placeResult);
 							// The new ancestor is spliced between the child and its former parent
 							// in the chain.
-							PlaceResult parent3 = parent2.parent;
-							parent2.parent = placeResult;
-							placeResult.parent = parent3;
+							PlaceResult formerParent = child.parent;
+							child.parent = placeResult;
+							placeResult.parent = formerParent;
 						}
 					}
 				}
@@ -160,22 +154,18 @@ namespace Augmentation.Authorities.PlaceAuthority
 			List<PlaceResult> list = new List<PlaceResult>();
 			// Looks from level 9 down to 1 and returns only results at the first level present;
 			// level 0 is never returned.
-			for (byte b = 9; b >= 1; b -= 1)
+			for (byte levelIndex = 9; levelIndex >= 1; levelIndex--)
 			{
-				if (levelCounts[(int)b] > 0)
+				if (levelCounts[levelIndex] > 0)
 				{
-					using (List<PlaceResult>.Enumerator enumerator = results.GetEnumerator())
+					foreach (PlaceResult placeResult in results)
 					{
-						while (enumerator.MoveNext())
+						if (placeResult.Place.LevelIndex == levelIndex)
 						{
-							PlaceResult placeResult = enumerator.Current;
-							if (placeResult.Place.LevelIndex == b)
-							{
-								list.Add(placeResult);
-							}
+							list.Add(placeResult);
 						}
-						return list;
 					}
+					return list;
 				}
 			}
 			return list;
@@ -185,8 +175,8 @@ namespace Augmentation.Authorities.PlaceAuthority
 		{
 			for (int i = 0; i < results.Count; i++)
 			{
-				Place place2 = results[i].Place;
-				if (place2.LevelIndex == levelIndex && place.HasParent(place2))
+				Place resultPlace = results[i].Place;
+				if (resultPlace.LevelIndex == levelIndex && place.HasParent(resultPlace))
 				{
 					return results[i];
 				}
@@ -201,10 +191,9 @@ namespace Augmentation.Authorities.PlaceAuthority
 			{
 				return true;
 			}
-			int[] array = levelCounts;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < levelCounts.Length; i++)
 			{
-				if (array[i] > 1)
+				if (levelCounts[i] > 1)
 				{
 					return true;
 				}
@@ -218,62 +207,62 @@ namespace Augmentation.Authorities.PlaceAuthority
 		/// </summary>
 		public bool HasBetterResults(PlaceParserList otherList)
 		{
-			int num = 0;
-			int num2 = 0;
+			int resultCount = 0;
+			int mostLevels = 0;
 			// Starts at 255 so any real level is lower.
-			ushort num3 = byte.MaxValue;
-			int num4 = 0;
-			int num5 = 0;
-			ushort num6 = byte.MaxValue;
+			ushort lowestLevel = byte.MaxValue;
+			int otherResultCount = 0;
+			int otherMostLevels = 0;
+			ushort otherLowestLevel = byte.MaxValue;
 			for (int i = 0; i < results.Count; i++)
 			{
 				PlaceResult placeResult = results[i];
 				if (placeResult.LevelsInHierarchy != 0)
 				{
-					num++;
-					if (placeResult.LevelsInHierarchy > num2)
+					resultCount++;
+					if (placeResult.LevelsInHierarchy > mostLevels)
 					{
-						num2 = (int)placeResult.LevelsInHierarchy;
+						mostLevels = placeResult.LevelsInHierarchy;
 					}
-					if (placeResult.LowestLevelInHierarchy < num3)
+					if (placeResult.LowestLevelInHierarchy < lowestLevel)
 					{
-						num3 = placeResult.LowestLevelInHierarchy;
+						lowestLevel = placeResult.LowestLevelInHierarchy;
 					}
 				}
 			}
 			for (int j = 0; j < otherList.results.Count; j++)
 			{
-				PlaceResult placeResult2 = otherList.results[j];
-				if (placeResult2.LevelsInHierarchy != 0)
+				PlaceResult otherResult = otherList.results[j];
+				if (otherResult.LevelsInHierarchy != 0)
 				{
-					num4++;
-					if (placeResult2.LevelsInHierarchy > num5)
+					otherResultCount++;
+					if (otherResult.LevelsInHierarchy > otherMostLevels)
 					{
-						num5 = (int)placeResult2.LevelsInHierarchy;
+						otherMostLevels = otherResult.LevelsInHierarchy;
 					}
-					if (placeResult2.LowestLevelInHierarchy < num6)
+					if (otherResult.LowestLevelInHierarchy < otherLowestLevel)
 					{
-						num6 = placeResult2.LowestLevelInHierarchy;
+						otherLowestLevel = otherResult.LowestLevelInHierarchy;
 					}
 				}
 			}
-			if (num2 > num5)
+			if (mostLevels > otherMostLevels)
 			{
 				return true;
 			}
-			if (num2 < num5)
+			if (mostLevels < otherMostLevels)
 			{
 				return false;
 			}
-			if (num3 < num6)
+			if (lowestLevel < otherLowestLevel)
 			{
 				return true;
 			}
-			if (num3 > num6)
+			if (lowestLevel > otherLowestLevel)
 			{
 				return false;
 			}
-			return num <= num4;
+			return resultCount <= otherResultCount;
 		}
 
 		public bool HasParent(Place place)
@@ -286,10 +275,10 @@ namespace Augmentation.Authorities.PlaceAuthority
 		{
 			for (int i = 0; i < results.Count; i++)
 			{
-				Place place2 = results[i].Place;
-				if (levelIndex == byte.MaxValue || place2.LevelIndex == levelIndex)
+				Place resultPlace = results[i].Place;
+				if (levelIndex == byte.MaxValue || resultPlace.LevelIndex == levelIndex)
 				{
-					if (place.HasParent(place2))
+					if (place.HasParent(resultPlace))
 					{
 						return true;
 					}
