@@ -397,9 +397,8 @@ namespace Augmentation.Authorities.PlaceAuthority
       /// <returns>Hierarchy string.</returns>
       public string GetFullHierarchy(StringBuilder b, string usaCountySuffix, int ignorePlaceId, IDictionary<int, String> localization)
       {
-         // The literal 2 is a place id. A county suffix is added only when this place descends
-         // from the place with that id.
-         bool countyIsUS = this.HasParent(2);
+         // A county suffix is added only when this place descends from the United States.
+         bool countyIsUS = this.HasParent(PlaceAuthority.UnitedStatesPlaceId);
          // The builder's contents are discarded, so a caller may reuse one builder across calls.
          b.Length = 0;
 
@@ -410,7 +409,7 @@ namespace Augmentation.Authorities.PlaceAuthority
             // continent or state region, or when their id matches ignorePlaceId. For example, City
             // to County to State to StateRegion to Country gives "City, County, State, Country".
             if (b.Length == 0 ||
-               ((p.IsLevel(PlaceLevel.Continent | PlaceLevel.StateRegion)) == false &&
+               ((p.IsLevel(Place.FullHierarchyIgnoreLevels)) == false &&
                ((ignorePlaceId == Place.UnknownGPid) || (ignorePlaceId != p.placeId))))
             {
                string pName;

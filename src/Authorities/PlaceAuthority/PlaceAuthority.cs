@@ -10,8 +10,7 @@ namespace Augmentation.Authorities.PlaceAuthority
 		/// </summary>
 		public static float ComputeDistance(float lat1, float lon1, float lat2, float lon2)
 		{
-			double num = lon1 - lon2;
-			return (float)(Math.Acos(Math.Sin((double)lat1) * Math.Sin((double)lat2) + Math.Cos((double)lat1) * Math.Cos((double)lat2) * Math.Cos(num)) * 6371.0);
+			return (float)(Math.Acos(Math.Sin(lat1) * Math.Sin(lat2) + Math.Cos(lat1) * Math.Cos(lat2) * Math.Cos(lon1 - lon2)) * 6371.0);
 		}
 
 		public static double DegToRad(double deg)

@@ -388,7 +388,7 @@ namespace Augmentation.Authorities.PlaceAuthority
 						// restrict by country parenting and will include them, but
 						// we don't want to include a county with that name
 						// if it's not part of the country specified
-						if (place.LevelIndex <= maxLevelIndex || maxLevelIndex == 5 && place.Level == PlaceLevel.County && place.HasParent(3257))
+						if (place.LevelIndex <= maxLevelIndex || maxLevelIndex == 5 && place.Level == PlaceLevel.County && place.HasParent(PlaceAuthority.UnitedKingdomPlaceId))
 						{
 							// just merge if we couldn't restrict to anywhere yet
 							// otherwise limit to children of the global place
@@ -714,7 +714,7 @@ namespace Augmentation.Authorities.PlaceAuthority
 							break;
 						}
 
-						Boolean titled = true;
+						Boolean noGlobalMatch = true;
 
 						// for free-text hints
 						if (globalPlace != null && node.Places.Length > 1)
@@ -729,7 +729,7 @@ namespace Augmentation.Authorities.PlaceAuthority
 								if (place.Equals(globalPlace) || place.HasParent(globalPlace))
 								{
 									mostUniqueIndex = place.LevelIndex;
-									titled = false;
+									noGlobalMatch = false;
 									mostUniquePlace = place;
 									results.Add(new PlaceResult(place, word, null));
 
@@ -738,7 +738,7 @@ namespace Augmentation.Authorities.PlaceAuthority
 							}
 						}
 
-						if (titled)
+						if (noGlobalMatch)
 						{
 							// for countries, need to check for everything at the country level...
 							// and the match could be under the state level...
@@ -868,8 +868,8 @@ namespace Augmentation.Authorities.PlaceAuthority
 				{
 					// A node passes when either end of its level range is within the limit, or
 					// under limit 5 when its lowest level is 7 and one of its places lies under
-					// place 3257.
-					if (node.LowestLevelIndex <= maxLevelIndex || node.HighestLevelIndex <= maxLevelIndex || (maxLevelIndex == 5 && node.LowestLevelIndex == 7 && node.Places.FirstOrDefault(p => p.HasParent(3257)) != null))
+					// the United Kingdom.
+					if (node.LowestLevelIndex <= maxLevelIndex || node.HighestLevelIndex <= maxLevelIndex || (maxLevelIndex == 5 && node.LowestLevelIndex == 7 && node.Places.FirstOrDefault(p => p.HasParent(PlaceAuthority.UnitedKingdomPlaceId)) != null))
 					{
 						results.Add(node, term);
 						return true;

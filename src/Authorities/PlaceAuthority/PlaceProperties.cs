@@ -84,8 +84,8 @@ namespace Augmentation.Authorities.PlaceAuthority
 			Longitude = Single.MinValue;
 			// By default a new place gets the largest weight and population tier 0.
 			Weight = Byte.MaxValue;
-			PopulationTier = 0;
-			PlaceId = -1;
+			PopulationTier = Place.UnknownPopulationTier;
+			PlaceId = Place.UnknownGPid;
 		}
 
 		/// <summary>
