@@ -31,9 +31,9 @@ namespace Augmentation.Authorities.FeatureAuthority
 		/// </summary>
 		public HighValueData(BinaryReader reader)
 		{
-			byte b = reader.ReadByte();
-			items = new HighValueItem[(int)b];
-			for (int i = 0; i < (int)b; i++)
+			byte count = reader.ReadByte();
+			items = new HighValueItem[count];
+			for (int i = 0; i < count; i++)
 			{
 				items[i] = new HighValueItem((HighValueType)reader.ReadByte(), reader.ReadString(), reader.ReadString(), (HighValueFlags)reader.ReadByte());
 			}
@@ -74,20 +74,16 @@ namespace Augmentation.Authorities.FeatureAuthority
 				List<HighValueItem> list = new List<HighValueItem>(items);
 				foreach (HighValueItem highValueItem in data.items)
 				{
-					bool flag = false;
-					using (List<HighValueItem>.Enumerator enumerator2 = list.GetEnumerator())
+					bool found = false;
+					foreach (HighValueItem existing in list)
 					{
-						while (enumerator2.MoveNext())
+						if (highValueItem.Type == existing.Type)
 						{
-							HighValueItem highValueItem2 = enumerator2.Current;
-							if (highValueItem.Type == highValueItem2.Type)
-							{
-								flag = true;
-								break;
-							}
+							found = true;
+							break;
 						}
 					}
-					if (!flag)
+					if (!found)
 					{
 						list.Add(highValueItem);
 					}
@@ -113,15 +109,9 @@ namespace Augmentation.Authorities.FeatureAuthority
 
 		private void ValidateCount(int count)
 		{
-			if (count > 255)
+			if (count > byte.MaxValue)
 			{
-				throw new InvalidOperationException(string.Concat(new object[]
-				{
-					"Item count ",
-					count,
-					" is greater than max item count ",
-					byte.MaxValue
-				}));
+				throw new InvalidOperationException("Item count " + count + " is greater than max item count " + byte.MaxValue);
 			}
 		}
 
@@ -129,7 +119,7 @@ namespace Augmentation.Authorities.FeatureAuthority
 		{
 			get
 			{
-				return Array.AsReadOnly<HighValueItem>(items);
+				return Array.AsReadOnly(items);
 			}
 		}
 

@@ -44,12 +44,12 @@ namespace Augmentation.Authorities.FeatureAuthority
 
 		public int CompareTo(HighValueItem item)
 		{
-			return (int)type.CompareTo(item.type);
+			return type.CompareTo(item.type);
 		}
 
 		public bool HasNameKeyOrParentNameKey(string text)
 		{
-			if (!(nameKey == text))
+			if (nameKey != text)
 			{
 				return HasParentNameKey(text);
 			}
@@ -58,9 +58,9 @@ namespace Augmentation.Authorities.FeatureAuthority
 
 		public bool HasParentNameKey(string text)
 		{
-			foreach (string a in parentNameKeys)
+			foreach (string parentNameKey in parentNameKeys)
 			{
-				if (a == text)
+				if (parentNameKey == text)
 				{
 					return true;
 				}

@@ -32,59 +32,56 @@ namespace Augmentation.Authorities.FeatureAuthority
 		static HighValueMemoryDictionary()
 		{
 			dictionary = new Dictionary<string, HighValueData>(GlobalStringComparer.Instance);
-			MemoryStream stream = new MemoryStream(Resources.HighValueDataAll_txt);
-			Encoding utf8 = Encoding.UTF8;
-			using StreamReader streamReader = new StreamReader(new GZipStream(stream, CompressionMode.Decompress), utf8);
-			string text;
+			using StreamReader streamReader = new StreamReader(new GZipStream(new MemoryStream(Resources.HighValueDataAll_txt), CompressionMode.Decompress), Encoding.UTF8);
+			string line;
 			// Collects every spelling for one line so a key repeated in name, variant and aliases
 			// gets the item only once.
-			HashSet<string> hashSet = new HashSet<string>(GlobalStringComparer.Instance);
-			while ((text = streamReader.ReadLine()) != null)
+			HashSet<string> keys = new HashSet<string>(GlobalStringComparer.Instance);
+			while ((line = streamReader.ReadLine()) != null)
 			{
-				string[] array = text.Split('\t');
-				HighValueType type = (HighValueType)(byte)int.Parse(array[0]);
-				string text2 = array[1];
-				string parentNameKeys = array[2];
-				string value = array[3];
-				string text3 = array[4].Trim();
+				string[] fields = line.Split('\t');
+				HighValueType type = (HighValueType)int.Parse(fields[0]);
+				string nameKey = fields[1];
+				string parentNameKeys = fields[2];
+				string variant = fields[3];
+				string aliases = fields[4].Trim();
 				HighValueFlags flags = HighValueFlags.None;
-				if (!string.IsNullOrEmpty(array[5].ToString()))
+				if (!string.IsNullOrEmpty(fields[5]))
 				{
 					// Flags are parsed by name, ignoring case; an unknown name throws and stops
 					// the type from loading.
-					flags = (HighValueFlags)Enum.Parse(typeof(HighValueFlags), array[5].ToString(), true);
+					flags = (HighValueFlags)Enum.Parse(typeof(HighValueFlags), fields[5], true);
 				}
-				hashSet.Add(text2.Trim());
+				keys.Add(nameKey.Trim());
 				// Hyphens become spaces so "a-b" text matches the same key as "a b".
-				hashSet.Add(value.Replace('-', ' ').Trim());
-				if (!string.IsNullOrEmpty(text3))
+				keys.Add(variant.Replace('-', ' ').Trim());
+				if (!string.IsNullOrEmpty(aliases))
 				{
-					string[] array2 = text3.Split('|');
-					foreach (string text4 in array2)
+					foreach (string alias in aliases.Split('|'))
 					{
-						if (!string.IsNullOrEmpty(text4.Trim()))
+						if (!string.IsNullOrEmpty(alias.Trim()))
 						{
-							hashSet.Add(text4.Replace('-', ' ').Trim());
+							keys.Add(alias.Replace('-', ' ').Trim());
 						}
 					}
 				}
 				// A fresh item per key; when the key already exists, Merge keeps the earlier
 				// line's item for the same type.
-				foreach (string key in hashSet)
+				foreach (string key in keys)
 				{
-					HighValueItem item = new HighValueItem(type, text2, parentNameKeys, flags);
-					HighValueData highValueData = new HighValueData(item);
-					HighValueData highValueData2;
-					if (dictionary.TryGetValue(key, out highValueData2))
+					HighValueItem item = new HighValueItem(type, nameKey, parentNameKeys, flags);
+					HighValueData data = new HighValueData(item);
+					HighValueData existing;
+					if (dictionary.TryGetValue(key, out existing))
 					{
-						highValueData2.Merge(highValueData);
+						existing.Merge(data);
 					}
 					else
 					{
-						dictionary.Add(key, highValueData);
+						dictionary.Add(key, data);
 					}
 				}
-				hashSet.Clear();
+				keys.Clear();
 			}
 			instance = new HighValueMemoryDictionary();
 		}
