@@ -68,7 +68,7 @@ namespace Augmentation.Authorities.DateAuthority
                     // While the year is unknown, a term that can be a day is taken as a day. A
                     // term that is both a day and a month counts as a day only if it is numeric,
                     // so "5" becomes a day and a worded month name becomes a month.
-                    if (node.DayOfMonth != null && (node.MonthOfYear == null || int.TryParse(text, out int num)) && date.Day == 0)
+                    if (node.DayOfMonth != null && (node.MonthOfYear == null || int.TryParse(text, out _)) && date.Day == 0)
                     {
                         date.Day = node.DayOfMonth.Value;
                         return true;
@@ -498,7 +498,7 @@ namespace Augmentation.Authorities.DateAuthority
                 DatePart datePart;
 
                 group = match.Groups["month"];
-                Group group2 = match.Groups["day"];
+                Group dayGroup = match.Groups["day"];
 
                 MonthDatePart monthPart = this.ParseMonthInvariant(group.Value);
 
@@ -506,12 +506,12 @@ namespace Augmentation.Authorities.DateAuthority
                 // round, so day-first and month-first patterns both resolve.
                 if (monthPart == null)
                 {
-                    monthPart = this.ParseMonthInvariant(group2.Value);
+                    monthPart = this.ParseMonthInvariant(dayGroup.Value);
                     datePart = this.ParseDayInvariant(group.Value);
                 }
                 else
                 {
-                    datePart = this.ParseDayInvariant(group2.Value);
+                    datePart = this.ParseDayInvariant(dayGroup.Value);
                 }
 
                 if (monthPart != null)

@@ -187,17 +187,17 @@ namespace Augmentation.Authorities.DateAuthority
             // that same order, matching ToBinary.
             byte eAvailable = reader.ReadByte();
 
-            if ((eAvailable & (byte)1) != 0)
+            if ((eAvailable & 1) != 0)
             {
                 dayOfMonth = new DatePart(reader);
             }
 
-            if ((eAvailable & (byte)2) != 0)
+            if ((eAvailable & 2) != 0)
             {
                 dayOfWeek = new DatePart(reader);
             }
 
-            if ((eAvailable & (byte)4) != 0)
+            if ((eAvailable & 4) != 0)
             {
                 monthOfYear = new MonthDatePart(reader);
             }
@@ -256,11 +256,11 @@ namespace Augmentation.Authorities.DateAuthority
             byte eAvailable = 0;
 
             if (this.dayOfMonth != null)
-                eAvailable |= (byte)1;
+                eAvailable |= 1;
             if (this.dayOfWeek != null)
-                eAvailable |= (byte)2;
+                eAvailable |= 2;
             if (this.monthOfYear != null)
-                eAvailable |= (byte)4;
+                eAvailable |= 4;
 
             writer.Write(eAvailable);
 

@@ -172,7 +172,7 @@ namespace Augmentation.Shared.Utility
 			while (more)
 			{
 				next = reader.ReadByte();
-				result <<= 7;
+				result <<= VariableByteBits;
 				result |= (byte)(next & VariableByteMask);
 				more = (next & VariableByteContinue) != 0;
 			}
@@ -361,10 +361,10 @@ namespace Augmentation.Shared.Utility
 		public static void Write7BitEncodedInt(this BinaryWriter writer, int value)
 		{
 			uint num = (uint)value;
-			while (num >= 0x80)
+			while (num >= VariableByteContinue)
 			{
-				writer.Write((byte)(num | 0x80));
-				num >>= 7;
+				writer.Write((byte)(num | VariableByteContinue));
+				num >>= VariableByteBits;
 			}
 			writer.Write((byte)num);
 		}
@@ -375,10 +375,10 @@ namespace Augmentation.Shared.Utility
 		public static void Write7BitEncodedLong(this BinaryWriter writer, long value)
 		{
 			ulong num = (ulong)value;
-			while (num >= 0x80)
+			while (num >= VariableByteContinue)
 			{
-				writer.Write((byte)(num | 0x80));
-				num >>= 7;
+				writer.Write((byte)(num | VariableByteContinue));
+				num >>= VariableByteBits;
 			}
 			writer.Write((byte)num);
 		}
