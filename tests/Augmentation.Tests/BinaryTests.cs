@@ -8,7 +8,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 11: read and write binary data with Binary.
+	/// Read and write binary data with Binary.
 	/// </summary>
 	public class BinaryTests
 	{

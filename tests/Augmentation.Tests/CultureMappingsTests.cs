@@ -6,7 +6,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 8: map culture ids to cultures and back.
+	/// Map culture ids to cultures and back.
 	/// </summary>
 	public class CultureMappingsTests
 	{

@@ -9,7 +9,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 2: load a date authority from a file or a stream and choose its primary culture.
+	/// Load a date authority from a file or a stream and choose its primary culture.
 	/// </summary>
 	public class DateAuthorityTests
 	{

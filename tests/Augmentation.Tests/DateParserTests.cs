@@ -6,7 +6,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 1: read dates from text with DateParser and its embedded date authority.
+	/// Read dates from text with DateParser and its embedded date authority.
 	/// </summary>
 	public class DateParserTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 3: work with dates and durations.
+	/// Work with dates and durations.
 	/// </summary>
 	public class DateTests
 	{

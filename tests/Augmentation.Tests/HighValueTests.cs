@@ -9,7 +9,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 6: find high-value terms with HighValueParser, over the embedded dictionary or a lookup
+	/// Find high-value terms with HighValueParser, over the embedded dictionary or a lookup
 	/// that the caller hands in.
 	/// </summary>
 	public class HighValueTests

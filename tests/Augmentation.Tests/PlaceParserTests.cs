@@ -6,7 +6,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 4: match places in text with PlaceParser over the caller's IPlaceLookup, and read the
+	/// Match places in text with PlaceParser over the caller's IPlaceLookup, and read the
 	/// PlaceParserList it gives.
 	/// </summary>
 	public class PlaceParserTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 5: store and describe places with Place and PlaceNode.
+	/// Store and describe places with Place and PlaceNode.
 	/// </summary>
 	public class PlaceTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 7: proper-case text with ProperCase, from the embedded word list or a list file.
+	/// Proper-case text with ProperCase, from the embedded word list or a list file.
 	/// </summary>
 	public class ProperCaseTests
 	{

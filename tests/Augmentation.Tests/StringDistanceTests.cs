@@ -4,7 +4,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 9: measure string distance with EditDistance and StringSift2.
+	/// Measure string distance with EditDistance and StringSift2.
 	/// </summary>
 	public class StringDistanceTests
 	{

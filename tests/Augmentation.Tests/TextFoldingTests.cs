@@ -4,7 +4,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 10: fold and compare text with GlobalStringComparer and TextParser, which walk the text
+	/// Fold and compare text with GlobalStringComparer and TextParser, which walk the text
 	/// through ParseState.
 	/// </summary>
 	public class TextFoldingTests

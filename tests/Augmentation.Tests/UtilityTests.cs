@@ -6,7 +6,7 @@ using Xunit;
 namespace Augmentation.Tests
 {
 	/// <summary>
-	/// Job 12: the small utilities TextBuffer, PerformanceTimer and Word.
+	/// The small utilities TextBuffer, PerformanceTimer and Word.
 	/// </summary>
 	public class UtilityTests
 	{
