@@ -12,7 +12,7 @@ namespace Augmentation.Authorities.PlaceAuthority
 			// A new result counts only its own level; callers raise these when linking it into a
 			// hierarchy.
 			levelsInHierarchy = 1;
-			lowestLevelInHierarchy = (ushort)place.LevelIndex;
+			lowestLevelInHierarchy = place.LevelIndex;
 		}
 
 		public override string ToString()
