@@ -232,15 +232,8 @@ namespace Augmentation.Shared.Utility
 			if (bytes.Length == 0)
 				return;
 
-			var readCount = stream.Read(bytes, 0, bytes.Length);
-			var read = readCount;
-
-			// Not all read so far, read the rest of the bytes until the stream ends
-			while (read > 0 && readCount < bytes.Length)
-				readCount += read = stream.Read(bytes, readCount, bytes.Length - readCount);
-
-			if (readCount < bytes.Length)
-				throw new EndOfStreamException();
+			// Reads until the buffer is full; a stream that ends first throws EndOfStreamException.
+			stream.ReadExactly(bytes, 0, bytes.Length);
 		}
 
 		#endregion
